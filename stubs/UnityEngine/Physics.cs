@@ -2,6 +2,7 @@
 // hold the motion that forces change. Nothing is integrated: the host moves bodies and sends the
 // trigger and collision messages.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using N = System.Numerics;
 
@@ -111,13 +112,15 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, LayerMask layerMask)
 		{
 			Ray ray = new Ray(origin, direction);
-			RaycastHit hit = new RaycastHit();
-			return Host.scene.Where(g => (layerMask.value & (1 << g.layer)) != 0)
-				.SelectMany(g => g.GetComponents<Collider>())
-				.Where(c => c.Raycast(ray, out hit, distance))
-				.Select(c => hit)
-				.OrderBy(h => h.distance)
-				.ToArray();
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (Collider collider in Host.scene.Where(g => (layerMask.value & (1 << g.layer)) != 0).SelectMany(g => g.GetComponents<Collider>()))
+			{
+				if (collider.Raycast(ray, out RaycastHit hit, distance))
+				{
+					hits.Add(hit);
+				}
+			}
+			return hits.OrderBy(h => h.distance).ToArray();
 		}
 	}
 
