@@ -63,8 +63,9 @@ public static class Level
 		GameObject door = MakeTrigger("Door", new Vector3(8, 0, 0));
 		door.AddComponent<DoorScript>().gooRequired = 1;
 		GameObject portal = MakeTrigger("Portal", new Vector3(15, 0, 0));
-		portal.AddComponent<PortalTrigger>().targetLevel = "World01";
-		portal.GetComponent<PortalTrigger>().availableInDemo = true;
+		PortalTrigger portalTrigger = portal.AddComponent<PortalTrigger>();
+		portalTrigger.targetLevel = "World01";
+		portalTrigger.availableInDemo = true;
 
 		// Hold the Right axis until the portal pauses the game.
 		Host.axes["Horizontal"] = 1;

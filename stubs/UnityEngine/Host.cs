@@ -66,9 +66,8 @@ namespace UnityEngine
 		/// <summary>Empties the scene, time, input, prefs and GUI, with this level loaded.</summary>
 		public static void Reset(string level)
 		{
-			scene.Clear();
+			Unload();
 			destroys.Clear();
-			routines.Clear();
 			Time.now = Time.sinceLevelLoad = 0;
 			Time.timeScale = 1;
 			axes.Clear();
@@ -111,7 +110,7 @@ namespace UnityEngine
 			{
 				Each("FixedUpdate");
 			}
-			decimal step = 0.02m * (decimal)Time.timeScale;
+			decimal step = (decimal)Time.fixedDeltaTime * (decimal)Time.timeScale;
 			Time.now += step;
 			Time.sinceLevelLoad += step;
 			Each("Update");
@@ -135,8 +134,7 @@ namespace UnityEngine
 			destroys.Clear();
 			if (levelToLoad != null)
 			{
-				scene.ToList().ForEach(Remove);
-				routines.Clear();
+				Unload();
 				Application.loadedLevelName = levelToLoad;
 				Time.sinceLevelLoad = 0;
 				levelToLoad = null;
@@ -171,6 +169,13 @@ namespace UnityEngine
 				Console.Error.WriteLine(e.InnerException);
 				return null;
 			}
+		}
+
+		/// <summary>The scene's objects leave it, destroyed, with their coroutines.</summary>
+		static void Unload()
+		{
+			scene.ToList().ForEach(Remove);
+			routines.Clear();
 		}
 
 		static void Remove(Object obj)
