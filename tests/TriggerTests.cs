@@ -71,14 +71,16 @@ public class TriggerTests
 		ParticleAnimator animator = trail.AddComponent<ParticleAnimator>();
 		GameObject rock = new GameObject("Rock");
 		rock.AddComponent<SphereCollider>();
+		GameObject moss = new GameObject("Moss");
+		moss.transform.parent = rock.transform;
 		Play.Frames();
 		Play.Enter(death, spark);
 		Play.Enter(death, rock);
 		Play.Frames();
 		Assert.False(spark.rigidbody.useGravity);
 		Assert.Equal(Vector3.zero, spark.rigidbody.velocity);
-		Assert.True(animator.autodestruct && !emitter.emit && !look.enabled && spark != null);
-		Assert.True(rock == null);
+		Assert.True(animator.autodestruct && !emitter.emit && !look.enabled && spark != null && trail != null);
+		Assert.True(rock == null && moss == null);
 	}
 
 	[Fact]

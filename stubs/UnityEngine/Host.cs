@@ -184,6 +184,7 @@ namespace UnityEngine
 			{
 				scene.Remove(gameObject);
 				gameObject.components.ForEach(c => c.destroyed = true);
+				scene.Where(g => ReferenceEquals(g.transform.parent, gameObject.transform)).ToList().ForEach(Remove);
 			}
 			else if (obj is Component component)
 			{
