@@ -13,9 +13,9 @@ public class PathMaker : MonoBehaviour {
 	public float lastHeight;					// the height of the last path block
 	public float 	spacing = 0.2f;				// the size of a floating block
 	/// <summary>
-	/// Only x and z of this are compared below, so its height never blocks a spawn.
+	/// Far away in x and z, the only parts compared below, so the first point always spawns.
 	/// </summary>
-	private Vector3 lastSpawn = Vector3.up * float.MaxValue;		// the last position from which we spawned
+	private Vector3 lastSpawn = Vector3.one * float.MaxValue;		// the last position from which we spawned
 	
 	public Object prefabToCreate;				// this is the prefab used for earch floating path block
 	public int maxPathBlocks;				// the maximum number of path blocks

@@ -19,27 +19,27 @@ public class WorldTests
 		maker.object3dText = count;
 		maker.prefabToCreate = block;
 		Play.Frames();
-		Play.ball.transform.position = new Vector3(1.13f, 5.05f, 0);
+		Play.ball.transform.position = new Vector3(-0.07f, 5.05f, 0);
 		Play.ball.rigidbody.velocity = Vector3.right;
 		Play.Enter(maker.gameObject);
 		Play.Frames();
 		Assert.Equal("2", text.text);
-		Play.Near(new Vector3(1.13f, 6.05f, 0), count.transform.position);
+		Play.Near(new Vector3(-0.07f, 6.05f, 0), count.transform.position);
 		// Back over the first block, nothing is laid; the later points get the last two.
-		foreach (float x in new[] { 1.43f, 1.13f, 1.83f, 2.23f })
+		foreach (float x in new[] { 0.23f, -0.07f, 0.63f, 1.03f })
 		{
 			Play.ball.transform.position = new Vector3(x, 5.05f, 0);
 			Play.Frames();
 		}
 		GameObject[] blocks = GameObject.FindGameObjectsWithTag("Block");
 		Assert.Equal(3, blocks.Length);
-		Play.Near(new Vector3(1.2f, 4.8f, 0), blocks[0].transform.position);
-		Play.Near(new Vector3(1.4f, 4.8f, 0), blocks[1].transform.position);
-		Play.Near(new Vector3(1.8f, 4.8f, 0), blocks[2].transform.position);
+		Play.Near(new Vector3(0, 4.8f, 0), blocks[0].transform.position);
+		Play.Near(new Vector3(0.2f, 4.8f, 0), blocks[1].transform.position);
+		Play.Near(new Vector3(0.6f, 4.8f, 0), blocks[2].transform.position);
 		Assert.Equal("", text.text);
 		Play.Enter(maker.gameObject);
 		Play.Frames();
-		Play.Near(new Vector3(2.2f, 4.8f, 0), Assert.Single(GameObject.FindGameObjectsWithTag("Block")).transform.position);
+		Play.Near(new Vector3(1, 4.8f, 0), Assert.Single(GameObject.FindGameObjectsWithTag("Block")).transform.position);
 		Assert.Equal("2", text.text);
 	}
 
