@@ -57,6 +57,8 @@ public class DontGoThroughThings : MonoBehaviour
 		    	    
 			RaycastHit[] hits= Physics.RaycastAll(
 				previousPosition, movementThisStep, movementMagnitude, layerMask.value );
+			// The hits come in no set order: the nearest solid one must stop the body.
+			System.Array.Sort( hits, (a, b) => a.distance.CompareTo(b.distance) );
 			
 			foreach ( RaycastHit hit in hits )
 			{
