@@ -38,6 +38,7 @@ public class FireAction : MonoBehaviour
 					// The colour is still written this frame because Destroy takes effect at the
 					// end of the frame.
 					go.renderer.material.color = new Color(origColor.r,origColor.g,origColor.b,oColorAlpha);
+					break; // one melt a step, however many points touch
 				}
 			}
 		}
