@@ -61,6 +61,7 @@ public class CannonControl : MonoBehaviour
 		if ( !other.tag.Equals("Player"))
 			return;
 		
+		StopAllCoroutines(); // a reset still pending from the last exit would undo the aim
 		ammoObject = other.gameObject;
 		activeControl = true;
 	}

@@ -203,6 +203,11 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void StopCoroutines(MonoBehaviour owner)
+		{
+			routines.RemoveAll(r => r.owner == owner);
+		}
+
 		/// <summary>A routine waits for its WaitForSeconds or WWW, or else for the next frame.</summary>
 		static bool Ready(Routine routine)
 		{
