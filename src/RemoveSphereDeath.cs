@@ -26,24 +26,18 @@ public class RemoveSphereDeath : MonoBehaviour
 				other.gameObject.rigidbody.useGravity = false;
 				other.gameObject.rigidbody.velocity = Vector3.zero;
 				
-				ParticleAnimator pa;
-				foreach ( ParticleAnimator pa2 in other.gameObject.GetComponentsInChildren<ParticleAnimator>())
+				foreach ( ParticleAnimator pa in other.gameObject.GetComponentsInChildren<ParticleAnimator>())
 				{
-					pa = pa2;
 					pa.autodestruct = true;
 				}
 			
-				ParticleEmitter pe;
-				foreach (ParticleEmitter pe2 in other.gameObject.GetComponentsInChildren<ParticleEmitter>())
+				foreach (ParticleEmitter pe in other.gameObject.GetComponentsInChildren<ParticleEmitter>())
 				{
-					pe = pe2;
 					pe.emit = false;
 				}
 				
-				MeshRenderer mr;
-				foreach ( MeshRenderer mr2 in other.gameObject.GetComponentsInChildren<MeshRenderer>())
+				foreach ( MeshRenderer mr in other.gameObject.GetComponentsInChildren<MeshRenderer>())
 				{
-					mr = mr2;
 					mr.enabled = false;
 				}
 				
