@@ -22,7 +22,7 @@ public class PhysicsSpawnTrigger : MonoBehaviour {
 		// Jitter of up to 0.05 units, so repeated spawns do not land at exactly the same spot.
 		Vector3 spawnLocation = Random.insideUnitSphere * 0.05f + spawnPoint.transform.position;
 		
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(
+		UnityEngine.Object.Instantiate(
 			prefabToCreate, 
 			spawnLocation, 
 			spawnPoint.transform.rotation);
