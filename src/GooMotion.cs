@@ -125,7 +125,7 @@ public class GooMotion : MonoBehaviour
 		if ( specialPowerFloat && specialPowerFloatTimeRemaining != 5.0f )
 		{
 			GUI.Label(new Rect(Screen.width/8, Screen.height/8*3, Screen.width/8f, Screen.height/16), 
-			"Float: " + string.Format("{0:0.##}",specialPowerFloatTimeRemaining) , ((GUIStyle)"textarea"));
+			"Float: " + string.Format("{0:0.##}",specialPowerFloatTimeRemaining) , "textarea");
 		}
 	}
 	
