@@ -135,7 +135,7 @@ public class Gui : MonoBehaviour
 			GUI.Label(new Rect(0,0,120,60),"Speed: " + string.Format("{0:0.##}", avgVelocity) +"\nTime: "+playTime+"\nGoo: "+gooCount, "textarea");
 			
 			if(tipText != null) {
-				GUI.Label(new Rect(Screen.width / 8, Screen.height / 8, Screen.width / 8 * 6, Screen.height / 8),System.String.Empty + tipText, "textarea");
+				GUI.Label(new Rect(Screen.width / 8, Screen.height / 8, Screen.width / 8 * 6, Screen.height / 8),tipText, "textarea");
 			}
 			
 			if(GUI.Button(new Rect(Screen.width-100,0,100,50),"Menu")) {
