@@ -30,14 +30,14 @@ public class MeshCollisionDeformer : MonoBehaviour {
 			}
 		}
 		preCompRays = new Ray[origVertices.Length];
-		for(curCollider=0;curCollider<origVertices.Length;curCollider++) {
+		for(int curVertex=0;curVertex<origVertices.Length;curVertex++) {
 			// Rays use the transform as it is at Start only.
-			Vector3 pos = transform.localToWorldMatrix.MultiplyPoint3x4(origVertices[curCollider]);
-			Vector3 dir = transform.localToWorldMatrix.MultiplyVector(origNormals[curCollider]).normalized;
+			Vector3 pos = transform.localToWorldMatrix.MultiplyPoint3x4(origVertices[curVertex]);
+			Vector3 dir = transform.localToWorldMatrix.MultiplyVector(origNormals[curVertex]).normalized;
 			// Start rayStartBackstep out along the normal and cast inward; with 5, the ray begins
 			// 5 units outside and ends at the rest vertex.
 			Vector3 startpos = pos + rayStartBackstep*dir;
-			preCompRays[curCollider]=new Ray(startpos,-1*dir);
+			preCompRays[curVertex]=new Ray(startpos,-1*dir);
 		}
 	}
 
