@@ -57,8 +57,8 @@ public class RippleMotion : MonoBehaviour {
 			Vector3 position = this.transform.localToWorldMatrix.MultiplyPoint3x4( origVertices[ i ]);
 			
 			// compute another phase offset based on distance from the mesh origin
-			float axisOffsetAmount = origVertices[ i ].magnitude;
-			float phase = W * axisOffsetAmount + basePhase;
+			float distanceFromOrigin = origVertices[ i ].magnitude;
+			float phase = W * distanceFromOrigin + basePhase;
 				
 			// compute final position
 			Vector3 waveOffset = positionOffset + position +
