@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1-10: the ball, its powers, the camera, the cannon and followers.</summary>
+/// <summary>The ball, its powers, the camera, the cannon and followers.</summary>
 public class BallTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 28-31: the HUD, the menus, the license menu and the level-complete screen.</summary>
+/// <summary>The HUD, the menus, the license menu and the level-complete screen.</summary>
 public class ScreenTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 32-33: best times and the version check, through the score server stand-in.</summary>
+/// <summary>Best times and the version check, through the score server stand-in.</summary>
 public class ServerTests
 {
 	static readonly ScoreServer server = new ScoreServer(0, "2");

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 11-23: triggers and world objects.</summary>
+/// <summary>Triggers and world objects.</summary>
 public class TriggerTests
 {
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 24-27: path blocks, no tunnelling, waves and mesh deforming.</summary>
+/// <summary>Path blocks, no tunnelling, waves and mesh deforming.</summary>
 public class WorldTests
 {
 	[Fact]
