@@ -59,7 +59,7 @@ public class PortalTrigger : MonoBehaviour {
 		
 			// have we found more goo?
 			int levelTime = (int)Time.timeSinceLevelLoad;
-			// Keys are per level, e.g. GooBallLevel3-goo and GooBallLevel3-time.
+			// Keys are per level, e.g. GooBallLevel03-goo and GooBallLevel03-time.
 			int curMostGoo = PlayerPrefs.GetInt( levelName + "-goo", 0 );
 			int bestTime = PlayerPrefs.GetInt( levelName + "-time", 0 );
 			
