@@ -108,7 +108,7 @@ namespace UnityEngine
 			return RaycastAll(ray.origin, ray.direction, distance, ~0).Length > 0;
 		}
 
-		/// <summary>Every collider in the scene on a layer in the mask, nearest hit first.</summary>
+		/// <summary>Every collider in the scene on a layer in the mask, in scene order, as Unity sets no order.</summary>
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, LayerMask layerMask)
 		{
 			Ray ray = new Ray(origin, direction);
@@ -120,7 +120,7 @@ namespace UnityEngine
 					hits.Add(hit);
 				}
 			}
-			return hits.OrderBy(h => h.distance).ToArray();
+			return hits.ToArray();
 		}
 	}
 
